@@ -78,13 +78,14 @@ public static class Host
         }
         GameObject[] windows = { gm.Tutorial, gm.VsWindow, gm.ReadyWindow, gm.PauseWindow, gm.GameOverWindow, gm.WinGameWindow };
         Transform player = GameObject.FindWithTag("Player").transform;
+        var stars = Engine.Objects.Where(o => o.name == "Star(Clone)").Select(o => FormattableString.Invariant($" at {o.transform.position.x:0.00}")).ToList();
         return FormattableString.Invariant($"{status} | paused {GlobalData.OnPause} | windows [{string.Join(" ", windows.Where(w => w.activeSelf).Select(w => w.name))}]")
             + $" | timer {Shown(gm.TimerTitle)} | stars {Shown(gm.StarsTitle)} | record {Shown(gm.RecordPanel.transform.GetChild(0).GetComponent<Text>())}"
             + FormattableString.Invariant($" | {GlobalData.Difficulty} | player {player.position.x:0.00},{player.position.y:0.00}")
             + $" facing {(player.GetComponent<SpriteRenderer>().flipX ? "left" : "right")}"
             + $" | warning [{string.Join(" ", Engine.Objects.Where(o => o.name == "Warning" && o.activeInHierarchy).Select(o => o.transform.parent.gameObject.name))}]"
             + $" | live: fruits {Live(o => o.name == "Fruit(Clone)")} bullets {Live(o => o.name == "Bullet(Clone)")}"
-            + $" stars {Live(o => o.name == "Star(Clone)")}{string.Concat(Engine.Objects.Where(o => o.name == "Star(Clone)").Select(o => FormattableString.Invariant($" at {o.transform.position.x:0.00}")))} enemies {Live(o => o.GetComponent<Enemy_Ch5>() != null || o.GetComponent<Enemy_Challenge_6>() != null)}";
+            + $" stars {stars.Count}{string.Concat(stars)} enemies {Live(o => o.GetComponent<Enemy_Ch5>() != null || o.GetComponent<Enemy_Challenge_6>() != null)}";
     }
 
     static string Shown(Text text)

@@ -116,6 +116,12 @@ namespace UnityEngine
             }
         }
 
+        // The components of type T on active objects.
+        internal static IEnumerable<T> Active<T>()
+        {
+            return Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>();
+        }
+
         static bool Live(Component component)
         {
             return !component.destroyed && component.gameObject.activeInHierarchy;
@@ -146,10 +152,10 @@ namespace UnityEngine
 
         static void Physics(float deltaTime)
         {
-            List<Collider2D> colliders = Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Collider2D>().ToList();
+            List<Collider2D> colliders = Active<Collider2D>().ToList();
             List<Collider2D> solids = colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
 
-            foreach (Rigidbody2D body in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody2D>())
+            foreach (Rigidbody2D body in Active<Rigidbody2D>())
             {
                 body.velocity.y -= 9.81f * body.gravityScale * deltaTime;
                 Vector3 before = body.transform.position;
