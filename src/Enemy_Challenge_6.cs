@@ -60,7 +60,7 @@ public class Enemy_Challenge_6 : MonoBehaviour {
         difference.Normalize();
 
         RotZ = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg;
-        Cannon.localRotation = Quaternion.Euler(0, 0, RotZ + ZRot + Cannon.parent.rotation.z);
+        Cannon.localRotation = Quaternion.Euler(0, 0, RotZ + ZRot - Cannon.parent.eulerAngles.z);
     }
 
     IEnumerator Attack()

@@ -200,6 +200,11 @@ namespace UnityEngine
             set { localAngle = value.angle; }
         }
 
+        public Vector3 eulerAngles
+        {
+            get { return new Vector3(0, 0, (angle % 360 + 360) % 360); }
+        }
+
         public Vector3 up
         {
             get { return Turn(new Vector3(0, 1), angle); }

@@ -358,6 +358,7 @@ public class GameTests
         GameManager gm = Play(6);
         Enemy_Challenge_6 cannon = Object.FindObjectOfType<Enemy_Challenge_6>();
         Assert.Equal(new[] { true, false, false }, Object.FindObjectOfType<Challenge_6_Manager>().Cannons.Select(c => c.activeSelf));
+        cannon.transform.rotation = Quaternion.Euler(0, 0, 30); // tilted, as a pose leaves it
         Host.Run(0.1f);
         Assert.Matches("^CannonPose[123]$", cannon.GetComponent<Animator>().state);
         Vector3 aim = Player.transform.position - cannon.FirePos.position;
