@@ -1,5 +1,4 @@
 using UnityEngine;
-using Unity;
 
 public class Enemy_Ch5 : MonoBehaviour {
 

@@ -5,11 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Unity
-{
-    // Enemy_Ch5.cs imports this namespace and uses nothing from it.
-}
-
 namespace UnityEngine
 {
     public class Object
