@@ -86,8 +86,8 @@ public class Enemy_Challenge_4 : MonoBehaviour {
 
     void ShowWarning()
     {
-        rPos = UnityEngine.Random.Range(0, 2);
-        rSprite = UnityEngine.Random.Range(0, fruitSprite.Length);
+        rPos = Random.Range(0, 2);
+        rSprite = Random.Range(0, fruitSprite.Length);
         SpawnPoint[rPos].GetChild(0).gameObject.SetActive(true);
     }
     
@@ -97,7 +97,7 @@ public class Enemy_Challenge_4 : MonoBehaviour {
         // none has run.
         SpawnPoint[rPos].GetChild(0).gameObject.SetActive(false);
 
-        GameObject _fruit = Instantiate(Fruit, SpawnPoint[rPos].position, Quaternion.identity) as GameObject;
+        GameObject _fruit = Instantiate(Fruit, SpawnPoint[rPos].position, Quaternion.identity);
         _fruit.GetComponent<SpriteRenderer>().sprite = fruitSprite[rSprite];
         // Side 0 throws to the right, side 1 to the left.
         switch (rPos)

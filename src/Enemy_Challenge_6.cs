@@ -70,7 +70,7 @@ public class Enemy_Challenge_6 : MonoBehaviour {
 
         GetComponent<AudioSource>().Play();
 
-        GameObject _bullet = Instantiate(Bullet, FirePos.position, FirePos.rotation) as GameObject;
+        GameObject _bullet = Instantiate(Bullet, FirePos.position, FirePos.rotation);
         _bullet.GetComponent<Rigidbody2D>().AddForce(FirePos.up * 500);
         _bullet.transform.Rotate(0, 0, 15);
         Destroy(_bullet, 5);

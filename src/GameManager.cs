@@ -90,7 +90,7 @@ public class GameManager : MonoBehaviour {
         for (int i = 0; i < Games.Length; i++)
         {
             // Only the game object of the chosen challenge stays active.
-            Games[i].SetActive((i == GlobalData.StartChallenge) ? true : false);
+            Games[i].SetActive(i == GlobalData.StartChallenge);
         }
     }
 

@@ -63,7 +63,7 @@ public class Player_Challenge_4 : MonoBehaviour {
 
         if(Input.GetMouseButton(0))
         {
-            transform.position = Vector2.Lerp(transform.position, new UnityEngine.Vector2(mainCam.ScreenToWorldPoint(Input.mousePosition).x, transform.position.y), Time.deltaTime * 10);
+            transform.position = Vector2.Lerp(transform.position, new Vector2(mainCam.ScreenToWorldPoint(Input.mousePosition).x, transform.position.y), Time.deltaTime * 10);
         }
     }
 
