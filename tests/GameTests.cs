@@ -7,7 +7,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test drives the Game scene that the start builds, as a player does, one job of JOBS.md first.
+// Each test drives the Game scene that the start builds, as a player does: each job of the scene
+// first, then the rules that the jobs rest on.
 public class GameTests
 {
     readonly List<string> log = new List<string>();
@@ -48,7 +49,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_EntryShowsOnlyTheChosenChallengeWithTutorialAndTimer()
+    public void EntryShowsOnlyTheChosenChallengeWithTutorialAndTimer()
     {
         Host.Load(5, "Challenge", "Easy");
         GameManager gm = Gm;
@@ -68,7 +69,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_CloseTutorialRunsVersusAndReadyThenPlay()
+    public void CloseTutorialRunsVersusAndReadyThenPlay()
     {
         Host.Load(5, "Challenge", "Easy");
         GameManager gm = Gm;
@@ -86,7 +87,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_CountdownRunsOutToAWin()
+    public void CountdownRunsOutToAWin()
     {
         GameManager gm = Play(4);
         Object.FindObjectOfType<Enemy_Challenge_4>().gameObject.SetActive(false);
@@ -125,7 +126,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_PauseStopsTimerAndMovementUntilCloseEnds()
+    public void PauseStopsTimerAndMovementUntilCloseEnds()
     {
         GameManager gm = Play(5);
         Host.Run(0.5f);
@@ -149,7 +150,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_GameOverPausesSavesAsksForAnAdThenShowsTheWindow()
+    public void GameOverPausesSavesAsksForAnAdThenShowsTheWindow()
     {
         GameManager gm = Play(5);
         gm.GameOver();
@@ -176,7 +177,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_RestartReloadsWithoutTutorialAndTheFullCountdown()
+    public void RestartReloadsWithoutTutorialAndTheFullCountdown()
     {
         GameManager gm = Play(5);
         Host.Run(3);
@@ -193,7 +194,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_RespawnGoesOnFromTheSecondsLeft()
+    public void RespawnGoesOnFromTheSecondsLeft()
     {
         GameManager gm = Play(5);
         Host.Run(3);
@@ -207,7 +208,7 @@ public class GameTests
     [Theory]
     [InlineData("Home")]
     [InlineData("Complite")]
-    public void J8_HomeAndCompleteLoadMain(string button)
+    public void HomeAndCompleteLoadMain(string button)
     {
         Host.Load(5, "Challenge", "Easy");
         Host.Command("click " + button);
@@ -220,7 +221,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_EndlessStarsArePickedUpCountedAndTheBestIsSaved()
+    public void EndlessStarsArePickedUpCountedAndTheBestIsSaved()
     {
         GameManager gm = Play(5, "Endness");
         Drag(-2.7f);
@@ -243,7 +244,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_FruitIsThrownFromTheWarnedSideAndKnocksThePlayerOut()
+    public void FruitIsThrownFromTheWarnedSideAndKnocksThePlayerOut()
     {
         Play(4);
         Enemy_Challenge_4 enemy = Object.FindObjectOfType<Enemy_Challenge_4>();
@@ -281,7 +282,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_PlayerFollowsTheTouchAndJumpsOnReleaseWithItsShadow()
+    public void PlayerFollowsTheTouchAndJumpsOnReleaseWithItsShadow()
     {
         Play(4);
         Object.FindObjectOfType<Enemy_Challenge_4>().gameObject.SetActive(false);
@@ -319,7 +320,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_EnemiesTurnAtEdgesAndWallsAndDrawByHeight()
+    public void EnemiesTurnAtEdgesAndWallsAndDrawByHeight()
     {
         Play(5);
         Player.SetActive(false);
@@ -337,7 +338,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_TouchingAnEnemyKillsThePlayerWhoFacesLeftWhenStill()
+    public void TouchingAnEnemyKillsThePlayerWhoFacesLeftWhenStill()
     {
         Play(5);
         Host.Run(0.1f);
@@ -353,7 +354,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_ACannonPosesThenShootsThePlayer()
+    public void ACannonPosesThenShootsThePlayer()
     {
         GameManager gm = Play(6);
         Enemy_Challenge_6 cannon = Object.FindObjectOfType<Enemy_Challenge_6>();
@@ -407,7 +408,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_AnalyticsLogsTheSceneName()
+    public void AnalyticsLogsTheSceneName()
     {
         Host.Load(6, "Challenge", "Easy");
         Assert.Contains("screen Game", log);
